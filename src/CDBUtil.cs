@@ -1,0 +1,34 @@
+using System.Configuration;
+using System.Data;
+using MySql.Data.MySqlClient;
+
+namespace POSMySQL.POSControl
+{
+    public class CDBUtil
+    {
+        public MySqlConnection EstablishConnection()
+        {
+            MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["POSMySQL"].ConnectionString);
+            conn.Open();
+            return conn;
+        }
+
+        public DataTable List(string sql, MySqlConnection conn)
+        {
+            DataTable dt = new DataTable();
+            using (MySqlDataAdapter da = new MySqlDataAdapter(sql, conn))
+            {
+                da.Fill(dt);
+            }
+            return dt;
+        }
+
+        public int sqlExecute(string sql, MySqlConnection conn)
+        {
+            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
+            {
+                return cmd.ExecuteNonQuery();
+            }
+        }
+    }
+}
