@@ -55,7 +55,7 @@ public class RedeemEditPromo : System.Web.UI.Page
         Session.Remove("sql");
         if (!IsPostBack)
         {
-            if (Request.QueryString["KeyID"].ToString() != "" && Request.QueryString["KeyID"].ToString() != null)
+            if (Request.QueryString["KeyID"] != null && Request.QueryString["KeyID"].ToString() != "")
             {
 
                 keyID = Request.QueryString["KeyID"].ToString();
@@ -63,9 +63,14 @@ public class RedeemEditPromo : System.Web.UI.Page
                 getDdlRedeemType();
                 dtData= getDetailRedeem(keyID);
                
-                Session["typeRedeem"] = dtData.Rows[0]["RedeemTypeID"].ToString();
-                Session["RedeemID"] = dtData.Rows[0]["RedeemID"].ToString();
-                setRedeemToForm(dtData);
+                if (dtData.Rows.Count > 0)
+                {
+                    Session["typeRedeem"] = dtData.Rows[0]["RedeemTypeID"].ToString();
+                    Session["RedeemID"] = dtData.Rows[0]["RedeemID"].ToString();
+                    ViewState["typeRedeem"] = Session["typeRedeem"];
+                    ViewState["RedeemID"] = Session["RedeemID"];
+                    setRedeemToForm(dtData);
+                }
 
 
             }
@@ -209,7 +214,10 @@ public class RedeemEditPromo : System.Web.UI.Page
 
 
         DataTable dt = objDB.List(sqlCmd, objConn);
-        Session["CouponID"] = dt.Rows[0]["VoucherTypeID"].ToString();
+        if (dt.Rows.Count > 0)
+        {
+            Session["CouponID"] = dt.Rows[0]["VoucherTypeID"].ToString();
+        }
 
         GvCoupon.DataSource = dt;
         GvCoupon.DataBind();
@@ -251,14 +259,14 @@ public class RedeemEditPromo : System.Web.UI.Page
                 objDB.sqlExecute(sqlCmdRedeem, objConn);
                 script = "alert('ลบ รายการเรียบร้อย');";
 
-                if (Session["typeRedeem"].ToString().Equals("1"))
+                if (ViewState["typeRedeem"].ToString().Equals("1"))
                 {
-                    getGvProduct(Session["RedeemID"].ToString());
+                    getGvProduct(ViewState["RedeemID"].ToString());
                     scriptRadio +="ShowProduct();";
                 }
                 else
                 {
-                    getGvCoupon(Session["RedeemID"].ToString());
+                    getGvCoupon(ViewState["RedeemID"].ToString());
                     scriptRadio +="ShowCoupon();";
                 }
                 
@@ -289,13 +297,13 @@ public class RedeemEditPromo : System.Web.UI.Page
         if (ck)
         {
             string sqlCmd = "update redeempointsetting set ";
-            sqlCmd = sqlCmd + "RedeemTypeID = '" + Session["typeRedeem"].ToString() + "'\r\n";
+            sqlCmd = sqlCmd + "RedeemTypeID = '" + ViewState["typeRedeem"].ToString() + "'\r\n";
             sqlCmd = sqlCmd + ",RedeemName = '" + MySqlHelper.EscapeString(txtName.Text) + "'\r\n";
-            sqlCmd = sqlCmd + ",RedeemFromDate = { d '" + Convert.ToDateTime(TxtStartDate.Text).ToString("yyyy-MM-dd") + "'}\r\n";
+            sqlCmd = sqlCmd + ",RedeemFromDate = { d '" + DateTime.ParseExact(TxtStartDate.Text, "dd/MM/yyyy", null).ToString("yyyy-MM-dd") + "'}\r\n";
 
             if (txtEndDate.Text != "")
             {
-                sqlCmd = sqlCmd + ",RedeemToDate = { d '" + Convert.ToDateTime(txtEndDate.Text).ToString("yyyy-MM-dd") + "'}\r\n";
+                sqlCmd = sqlCmd + ",RedeemToDate = { d '" + DateTime.ParseExact(txtEndDate.Text, "dd/MM/yyyy", null).ToString("yyyy-MM-dd") + "'}\r\n";
             }
             else
             {
@@ -316,7 +324,7 @@ public class RedeemEditPromo : System.Web.UI.Page
 
             sqlCmd = sqlCmd + ",updateBy = " + Session["StaffID"];
             sqlCmd += "\r\n,UpdateDate = now()";
-            sqlCmd = sqlCmd + "\r\n where RedeemID = '" + Session["RedeemID"].ToString() + "'";
+            sqlCmd = sqlCmd + "\r\n where RedeemID = '" + ViewState["RedeemID"].ToString() + "'";
 
             try
             {
@@ -360,6 +368,19 @@ public class RedeemEditPromo : System.Web.UI.Page
         if (TxtStartDate.Text == "")
         {
             script = "alert('กรุณากำหนด วันที่เริ่ม');";
+            return ck;
+        }
+        try
+        {
+            DateTime.ParseExact(TxtStartDate.Text, "dd/MM/yyyy", null);
+            if (txtEndDate.Text != "")
+            {
+                DateTime.ParseExact(txtEndDate.Text, "dd/MM/yyyy", null);
+            }
+        }
+        catch (Exception)
+        {
+            script = "alert('กรุณากำหนด วันที่ให้ถูกต้อง');";
             return ck;
         }
 

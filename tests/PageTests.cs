@@ -71,12 +71,17 @@ public class PageTests
         Assert.Contains("<option selected=\"selected\" value=\"2\">", html);
         Assert.Contains("ShowCoupon();", html);
         Assert.Contains("<td>901 - คูปองลด 50 บาท</td><td>ลด 50</td><td>3</td><td>ไม่มีกำหนด</td>", html);
+        html = await Open(906); // an inactive promotion lists no coupon, and still opens
+        Assert.Equal("แลกคูปองปิด", Value(html, "txtName"));
+        Assert.Contains("[1].checked = \"true\"; ShowCoupon();", html);
     }
 
     [Fact]
     public async Task SavingWritesTheFormToThePromotion()
     {
-        string html = await Post(await Open(903), "bntUpdate", "txtName", "บันทึกแล้ว", "txtPoint", "2,000.50",
+        string page = await Open(903);
+        await client.GetStringAsync(Site + "/src/RedeemEditPromo.aspx?KeyID=902"); // another promotion opened in another tab
+        string html = await Post(page, "bntUpdate", "txtName", "บันทึกแล้ว", "txtPoint", "2,000.50",
             "TxtStartDate", "15/03/2026", "txtEndDate", "", "txtNote", "หลังบันทึก", "ckRdoActive", "N");
         Assert.Contains("alert('ทำการบันทึก ปรับปรุงเรียบร้อย');location.replace('RedeemEditPromo.aspx?KeyID=903');", html);
         html = await Open(903);
@@ -87,6 +92,7 @@ public class PageTests
         Assert.Contains(">\r\nหลังบันทึก</textarea>", html);
         Assert.Contains("[1].checked = \"true\";", html);
         Assert.Equal("7\t1", Sql("select UpdateBy, UpdateDate > now() - interval 1 minute from redeempointsetting where RedeemID = 903"));
+        Assert.Equal("แลกคูปอง", Sql("select RedeemName from redeempointsetting where RedeemID = 902"));
     }
 
     [Theory]
@@ -94,6 +100,7 @@ public class PageTests
     [InlineData("txtPoint", "0", "alert('กรุณากำหนด คะแนนมากกว่า ศูนย์');")]
     [InlineData("txtPoint", "สิบ", "alert('กรุณากำหนด คะแนนให้ถูกต้อง');")]
     [InlineData("TxtStartDate", "", "alert('กรุณากำหนด วันที่เริ่ม');")]
+    [InlineData("txtEndDate", "31/02/2026", "alert('กรุณากำหนด วันที่ให้ถูกต้อง');")]
     public async Task SavingAnInvalidFormAlertsAndChangesNothing(string field, string value, string alert)
     {
         string html = await Post(await Open(905), "bntUpdate", "txtName", "ไม่ควรบันทึก", field, value);

@@ -8,6 +8,7 @@ REPLACE INTO redeempointsetting (RedeemID, RedeemTypeID, RedeemName, RedeemFromD
   (902, 2, 'แลกคูปอง', '2026-02-01', NULL, 300, 901, 'คูปองส่วนลด', 1),
   (903, 1, 'ทดสอบบันทึก', '2026-01-05', '2026-12-31', 1500, 0, 'ก่อนบันทึก', 1),
   (904, 1, 'ทดสอบลบ', '2026-01-05', NULL, 100, 0, '', 1),
-  (905, 1, 'ทดสอบตรวจสอบ', '2026-01-05', NULL, 100, 0, '', 1);
+  (905, 1, 'ทดสอบตรวจสอบ', '2026-01-05', NULL, 100, 0, '', 1),
+  (906, 2, 'แลกคูปองปิด', '2026-02-01', NULL, 300, 901, '', 0);
 DELETE FROM redeempointproduct WHERE RedeemID BETWEEN 901 AND 905;
 INSERT INTO redeempointproduct VALUES (901, 901), (901, 902), (904, 901), (904, 902);
