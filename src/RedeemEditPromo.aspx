@@ -24,8 +24,8 @@
   <asp:DropDownList ID="DdlRedeemType" runat="server" />
 </ContentTemplate></asp:UpdatePanel></td></tr>
 <tr><td>หมายเหตุ</td><td><asp:TextBox ID="txtNote" runat="server" TextMode="MultiLine" /></td></tr>
-<tr><td>สถานะ</td><td><input type="radio" name="ckRdoActive" value="Y" checked="checked" />ใช้งาน
-  <input type="radio" name="ckRdoActive" value="N" />ไม่ใช้งาน</td></tr>
+<tr><td>สถานะ</td><td><input type="radio" name="ckRdoActive" value="Y" <%= Request.Form["ckRdoActive"] != "N" ? "checked=\"checked\"" : "" %> />ใช้งาน
+  <input type="radio" name="ckRdoActive" value="N" <%= Request.Form["ckRdoActive"] == "N" ? "checked=\"checked\"" : "" %> />ไม่ใช้งาน</td></tr>
 </table>
 <asp:Button ID="bntUpdate" runat="server" Text="บันทึก" OnClick="bntUpdate_Click" />
 <div id="divProduct">

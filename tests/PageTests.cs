@@ -103,8 +103,9 @@ public class PageTests
     [InlineData("txtEndDate", "31/02/2026", "alert('กรุณากำหนด วันที่ให้ถูกต้อง');")]
     public async Task SavingAnInvalidFormAlertsAndChangesNothing(string field, string value, string alert)
     {
-        string html = await Post(await Open(905), "bntUpdate", "txtName", "ไม่ควรบันทึก", field, value);
+        string html = await Post(await Open(905), "bntUpdate", "txtName", "ไม่ควรบันทึก", "ckRdoActive", "N", field, value);
         Assert.Contains(alert, html);
+        Assert.Contains("value=\"N\" checked=\"checked\"", html); // the form keeps the chosen state for the next save
         Assert.Equal("ทดสอบตรวจสอบ", Value(await Open(905), "txtName"));
     }
 
