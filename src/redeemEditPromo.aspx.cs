@@ -155,17 +155,17 @@ public class RedeemEditPromo : System.Web.UI.Page
 
 
     //ปลดผลิตภัณฑ์ที่ไม่ต้องการออก
-    private ArrayList checkedOrders(GridView Gv)
+    private ArrayList checkedProductIDs(GridView Gv)
     {
-        ArrayList arrUser = new ArrayList();
+        ArrayList arrProductID = new ArrayList();
         foreach (GridViewRow gvr in Gv.Rows)
         {
             if (((CheckBox)gvr.FindControl("ckID")).Checked == true)
             {
-                arrUser.Add(gvr.Cells[1].Text);
+                arrProductID.Add(gvr.Cells[1].Text);
             }
         }
-        return arrUser;
+        return arrProductID;
     }
 
 
@@ -228,19 +228,19 @@ public class RedeemEditPromo : System.Web.UI.Page
 
     protected void bntDeleteProduct_Click(object sender, EventArgs e)
     {
-        ArrayList table = new ArrayList(checkedOrders(GvProduct));       
+        ArrayList productIDs = new ArrayList(checkedProductIDs(GvProduct));       
         string sqlCmd = "";
-        if (table.Count > 0)
+        if (productIDs.Count > 0)
         {
-            for (int i = 0; i < table.Count; i++)
+            for (int i = 0; i < productIDs.Count; i++)
             {
                 if (sqlCmd == "")
                 {
-                    sqlCmd = sqlCmd + " Delete from redeempointproduct where RedeemID ='" + MySqlHelper.EscapeString(Request.QueryString["KeyID"].ToString()) + "' and ProductID in ('" + table[i] + "'";
+                    sqlCmd = sqlCmd + " Delete from redeempointproduct where RedeemID ='" + MySqlHelper.EscapeString(Request.QueryString["KeyID"].ToString()) + "' and ProductID in ('" + productIDs[i] + "'";
                 }
                 else
                 {
-                    sqlCmd = sqlCmd + ",'" + table[i] + "'";
+                    sqlCmd = sqlCmd + ",'" + productIDs[i] + "'";
                 }
 
 
@@ -271,9 +271,9 @@ public class RedeemEditPromo : System.Web.UI.Page
                 }
                 
             }
-            catch (Exception ox)
+            catch (Exception ex)
             {
-                script = "alert('ไม่สามารถทำการบันทึกได้" + ox.Message.Replace("\'", "") + "');";
+                script = "alert('ไม่สามารถทำการบันทึกได้" + ex.Message.Replace("\'", "") + "');";
             }
 
         
@@ -292,7 +292,7 @@ public class RedeemEditPromo : System.Web.UI.Page
     //update
     protected void bntUpdate_Click(object sender, EventArgs e)
     {
-        Boolean ck = ckDataFrom();
+        Boolean ck = ckDataForm();
         
         if (ck)
         {
@@ -332,9 +332,9 @@ public class RedeemEditPromo : System.Web.UI.Page
                 objDB.sqlExecute(sqlCmd, objConn);
                 script = "alert('ทำการบันทึก ปรับปรุงเรียบร้อย');location.replace('RedeemEditPromo.aspx?KeyID=" + HttpUtility.JavaScriptStringEncode(Request.QueryString["KeyID"].ToString()) + "');";
             }
-            catch (Exception ox)
+            catch (Exception ex)
             {
-                script = "alert('ไม่สามารถทำการบันทึกได้" + ox.Message.Replace("\'", "") + "');";
+                script = "alert('ไม่สามารถทำการบันทึกได้" + ex.Message.Replace("\'", "") + "');";
             }
 
 
@@ -342,7 +342,7 @@ public class RedeemEditPromo : System.Web.UI.Page
 
     }
 
-    public Boolean ckDataFrom()
+    public Boolean ckDataForm()
     {
         Boolean ck = false;
 
