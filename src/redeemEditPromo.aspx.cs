@@ -55,10 +55,10 @@ public class RedeemEditPromo : System.Web.UI.Page
         Session.Remove("sql");
         if (!IsPostBack)
         {
-            if (Request.QueryString["KeyID"] != null && Request.QueryString["KeyID"].ToString() != "")
+            if (Request.QueryString["KeyID"] != null && Request.QueryString["KeyID"] != "")
             {
 
-                keyID = Request.QueryString["KeyID"].ToString();
+                keyID = Request.QueryString["KeyID"];
 
                 getDdlRedeemType();
                 dtData= getDetailRedeem(keyID);
@@ -105,8 +105,7 @@ public class RedeemEditPromo : System.Web.UI.Page
                 sqlCmd +="  left join products t4 on t1.CouponVoucherTypeID = t4.ProductID  \r\n";
                 sqlCmd +=" where t1.Deleted = 0 and RedeemID = '" + MySqlHelper.EscapeString(KeyID) + "'";
 
-        DataTable dt = objDB.List(sqlCmd, objConn);
-                return dt;
+        return objDB.List(sqlCmd, objConn);
     
     }
 
@@ -228,7 +227,7 @@ public class RedeemEditPromo : System.Web.UI.Page
 
     protected void bntDeleteProduct_Click(object sender, EventArgs e)
     {
-        ArrayList productIDs = new ArrayList(checkedProductIDs(GvProduct));       
+        ArrayList productIDs = checkedProductIDs(GvProduct);       
         string sqlCmd = "";
         if (productIDs.Count > 0)
         {
@@ -292,9 +291,7 @@ public class RedeemEditPromo : System.Web.UI.Page
     //update
     protected void bntUpdate_Click(object sender, EventArgs e)
     {
-        Boolean ck = ckDataForm();
-        
-        if (ck)
+        if (ckDataForm())
         {
             string sqlCmd = "update redeempointsetting set ";
             sqlCmd = sqlCmd + "RedeemTypeID = '" + ViewState["typeRedeem"].ToString() + "'\r\n";
@@ -353,7 +350,7 @@ public class RedeemEditPromo : System.Web.UI.Page
         }
         try
         {
-            Double point = Convert.ToDouble(txtPoint.Text.ToString());
+            Double point = Convert.ToDouble(txtPoint.Text);
             if (point <= 0)
             {
                 script = "alert('กรุณากำหนด คะแนนมากกว่า ศูนย์');";
